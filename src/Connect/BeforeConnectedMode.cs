@@ -87,9 +87,7 @@ namespace ATV71ModbusSystemServices.Connect
 
                             if (returned != null)
                             {
-                                // This check is always true for a non-null array. An empty reply
-                                // would then fail on index 0.
-                                if (returned.Length >= 0)
+                                if (returned.Length > 0)
                                 {
                                     bool ret = (bool)returned[_ServiceReturnResultIndex];
                                     if (ret)
