@@ -27,15 +27,12 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Connect
         /// <returns>True when it started, false while it is already running.</returns>
         public bool StartSynchronizedModeManagement()
         {
-            lock (this)
+            if (managementRunning)
             {
-                if (managementRunning)
-                {
-                    return false;
-                }
-                managementRunning = true;
-                return true;
+                return false;
             }
+            managementRunning = true;
+            return true;
         }
 
         /// <summary>
@@ -43,10 +40,7 @@ namespace ATV71Dtm.Drive.DeviceServices.Common.Connect
         /// </summary>
         public void EndSynchronizedModeManagement()
         {
-            lock (this)
-            {
-                managementRunning = false;
-            }
+            managementRunning = false;
         }
     }
 }
