@@ -1,4 +1,7 @@
 using ATV71ModbusSystemServices.Identification;
+using log4net.Appender;
+using log4net.Config;
+using log4net.Core;
 using Xunit;
 
 namespace Tests
@@ -17,6 +20,18 @@ namespace Tests
 
             Assert.Equal(new object[] { expected }, result);
             Assert.Equal(new[] { "CONNECT", "ZALLANEX_IDENTIFICATION", "DISCONNECT" }, host.Sent);
+        }
+
+        [Fact]
+        public void TheDebugLogShowsTheWholeReply()
+        {
+            MemoryAppender appender = new MemoryAppender();
+            BasicConfigurator.Configure(log4net.LogManager.GetRepository(typeof(CheckPhysicalReference).Assembly), appender);
+
+            new CheckPhysicalReference(new Host().SystemDevice).Execute("ATV71HU15M3");
+
+            LoggingEvent[] events = appender.GetEvents();
+            Assert.EndsWith("data = \"1, , , , , , System.Collections.Generic.List`1[System.String[]]\"", events[events.Length - 1].RenderedMessage);
         }
     }
 }

@@ -101,7 +101,7 @@ namespace ATV71ModbusSystemServices.Identification
 
             if (CommunicationDebugLogger.IsDebugEnabled)
             {
-                CommunicationDebugLogger.DebugFormat( _ExecuteCommunicationServiceResultDebugFormat, result );
+                CommunicationDebugLogger.DebugFormat( _ExecuteCommunicationServiceResultDebugFormat, result == null ? null : string.Join(", ", result) );
             }
             // At least seven elements are needed because the table sits at index 6.
             if (result != null && result.Length > 6)
