@@ -16,7 +16,7 @@ namespace ATV71ModbusSystemServices.Connect
     internal class BeforeConnectedMode
         : SynchronousService
     {
-        #region #region class constants
+        #region class constants
 
         /// <summary>
         /// Name of the service
@@ -40,7 +40,7 @@ namespace ATV71ModbusSystemServices.Connect
             : base(_BeforeConnectedModeServiceId, serviceOwner)
         {
             // Keeps the owner for reaching its protocols manager and sub-devices in DoExecute.
-            systemDevice = (IDeviceBrick)serviceOwner;
+            systemDevice = serviceOwner;
         }
 
         #endregion
@@ -70,7 +70,7 @@ namespace ATV71ModbusSystemServices.Connect
 
             // If synchronized management cannot start, no sub-device is asked and the result is
             // false.
-            bool synch = synchronizedModeManager.StartSynchronizedModeManagement(); ;
+            bool synch = synchronizedModeManager.StartSynchronizedModeManagement();
             if (synch)
             {
                 // Each sub-device that offers this service runs it in turn, and every one that is
