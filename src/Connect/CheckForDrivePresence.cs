@@ -27,7 +27,7 @@ namespace ATV71ModbusSystemServices.Connect
         #region private fields
 
         // the communication tools to manage the communication
-        private ATV71Dtm.Drive.DeviceServices.Common.Tools.ServiceTools communicationServiceTools;
+        private ServiceTools communicationServiceTools;
 
         private bool isStandardMode;
 
@@ -51,7 +51,7 @@ namespace ATV71ModbusSystemServices.Connect
         /// open. After that it is true only when BeforeRun opened the link itself.
         /// </summary>
         private bool bConnected = true;
-        #region const fieldss
+        #region const fields
         /// <summary>
         /// (const) Interval between two executions
         /// </summary>
@@ -78,7 +78,7 @@ namespace ATV71ModbusSystemServices.Connect
         {
 
             // creation of communication tools
-            communicationServiceTools = new ATV71Dtm.Drive.DeviceServices.Common.Modbus.Tools.ServiceToolsModbusATV71("CheckForDrivePresence", serviceOwner as DD.SysDev.Architecture.IDeviceBrick);
+            communicationServiceTools = new ServiceToolsModbusATV71("CheckForDrivePresence", serviceOwner as DD.SysDev.Architecture.IDeviceBrick);
 
             // Allows 10 s for one run of the service thread, against a 1 s check interval.
             m_TimeOutValue = THREAD_TIME_OUT;
@@ -187,7 +187,7 @@ namespace ATV71ModbusSystemServices.Connect
                     // connection id.
                     IProtocolsManagerPort protocolsManager = m_systemDevice.protocolsManager;
 
-                    object[] retour = protocolsManager.ExecuteCommunicationService
+                    object[] result = protocolsManager.ExecuteCommunicationService
                             (
                                 _ZallanexIdentificationServiceId,
                                 new object[] { communicationServiceTools.ConnectionId, (byte)1, REQUEST_TIME_OUT }
@@ -195,17 +195,17 @@ namespace ATV71ModbusSystemServices.Connect
 
                     #region interpretation of service results
                     // the protocol send a string table that I convert in string.
-                    if (retour != null && retour.Length > 6)
+                    if (result != null && result.Length > 6)
                     {
                         // Element 6 of the reply holds rows of strings. Column 1 of each row is
                         // the value, and rows 0, 1 and 2 follow the vendor, reference and version
                         // order of eZallanexIdentification.
-                        List<String[]> stringTable = (List<string[]>)retour[6];
+                        List<string[]> stringTable = (List<string[]>)result[6];
 
 
                         // Joins the three values with slashes, for example "V/R/1.0". This assumes
                         // the table has at least three rows of two or more columns.
-                        driveIdentifier = new StringBuilder(stringTable[0][1]).Append("/").Append(stringTable[1][1]).Append("/").Append(stringTable[2][1]).ToString();
+                        driveIdentifier = new StringBuilder(stringTable[(int)eZallanexIdentification.vendor][1]).Append("/").Append(stringTable[(int)eZallanexIdentification.reference][1]).Append("/").Append(stringTable[(int)eZallanexIdentification.version][1]).ToString();
 
                     }
                     #endregion
