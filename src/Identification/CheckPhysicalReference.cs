@@ -34,12 +34,12 @@ namespace ATV71ModbusSystemServices.Identification
         /// <see cref="CommonCheckReference" />
         /// </summary>
         public CheckPhysicalReference(IDeviceBrick serviceOwner)
-            : base("CheckPhysicalReference", serviceOwner)
+            : base(SERVICE_ID, serviceOwner)
         {
             device = (DeviceBrick)serviceOwner;
             protocolsManager = device.ProtocolsManager;
             // The same service id names both the base service and its communication tools.
-            CommunicationServiceTools = new ATV71Dtm.Drive.DeviceServices.Common.Modbus.Tools.ServiceToolsModbusATV71(SERVICE_ID,serviceOwner);
+            CommunicationServiceTools = new ServiceToolsModbusATV71(SERVICE_ID, serviceOwner);
         }
         #endregion
 
